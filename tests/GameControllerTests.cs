@@ -67,8 +67,10 @@ public class GameControllerTests : HostTest {
         Application.LoadLevel(3);
         controller.StartNewGame();
         Assert.Equal(4, Application.loadedLevel);
+        Time.Advance(1);
         controller.RestartLevel();
         Assert.Equal(4, Application.loadedLevel);
+        Assert.Equal(0, Time.timeSinceLevelLoad);
         Assert.Equal("TODO: GAME OVER", Logged(controller.GameOver));
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Application.LoadLevel(3);
