@@ -4,7 +4,8 @@ public class Breakable : MonoBehaviour {
 	public float breakForce = 10f;
 
 	void OnCollisionEnter2D(Collision2D collision) {
-        float force = collision.rigidbody.mass * collision.relativeVelocity.magnitude;
+        Rigidbody2D body = collision.rigidbody != null ? collision.rigidbody : collision.otherRigidbody;
+        float force = body.mass * collision.relativeVelocity.magnitude;
         if (force >= breakForce) {
             Debug.Log("TODO: activate broken pieces");
             gameObject.SetActive(false);

@@ -125,7 +125,8 @@ public struct GamePadState
         GamePad.Utils.GamePadDeadZone deadZone)
     {
         if (isConnected == oldState.isConnected &&
-            rawState.dwPacketNumber == oldState.packetNumber)
+            rawState.dwPacketNumber == oldState.packetNumber &&
+            oldState.buttonsPressed == 0 && oldState.buttonsReleased == 0)
         {
             return oldState;
         }

@@ -40,6 +40,11 @@ public class GamePadTests : HostTest {
         Assert.NotEqual(state.PacketNumber, next.PacketNumber);
         Assert.Equal(GamePadButtons.B, next.ButtonsPressed);
         Assert.Equal(GamePadButtons.Start, next.ButtonsReleased);
+
+        // held with nothing changed: the same packet, no press or release read again
+        GamePadState held = GamePad.GetState(2);
+        Assert.Equal(GamePadButtons.A | GamePadButtons.B, held.Buttons);
+        Assert.Equal((GamePadButtons)0, held.ButtonsPressed | held.ButtonsReleased);
     }
 
     [Fact]

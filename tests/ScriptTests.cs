@@ -4,13 +4,17 @@ using Xunit;
 
 public class ScriptTests : HostTest {
     [Theory]
-    [InlineData(2f, true)]
-    [InlineData(1.99f, false)]
-    public void BreakableBreaksAtBreakForce(float mass, bool broken) {
+    [InlineData(2f, true, true)]
+    [InlineData(1.99f, false, true)]
+    [InlineData(2f, true, false)]
+    public void BreakableBreaksAtBreakForce(float mass, bool broken, bool otherHasBody) {
         Breakable breakable = Add<Breakable>();
         Rigidbody2D body = Add<Rigidbody2D>();
         body.mass = mass;
-        Collision2D collision = new Collision2D { rigidbody = body, relativeVelocity = new Vector2(3, 4) };
+        // against a static collider the only body is the breakable's own
+        Collision2D collision = otherHasBody
+            ? new Collision2D { rigidbody = body, relativeVelocity = new Vector2(3, 4) }
+            : new Collision2D { otherRigidbody = body, relativeVelocity = new Vector2(3, 4) };
         string log = Logged(() => breakable.gameObject.SendMessage("OnCollisionEnter2D", collision));
         Assert.Equal(!broken, breakable.gameObject.activeSelf);
         Assert.Equal(broken ? "TODO: activate broken pieces" : "", log);
