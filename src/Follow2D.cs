@@ -45,7 +45,7 @@ public class Follow2D : MonoBehaviour {
                 camSize = new Vector2(orthographicWidth * 2, orthographicSize * 2);
             } else {
                 float dist = Mathf.Abs(targetPosition.z - expectedPosition.z);
-                float height = Mathf.Tan(camera.fieldOfView * (float)Mathf.Deg2Rad * 0.5f) * dist;
+                float height = Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad * 0.5f) * dist;
                 camSize = new Vector2(height * camera.aspect * 2, height * 2);
             }
 

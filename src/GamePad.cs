@@ -59,8 +59,8 @@ public struct GamePadState
             GamePad.Utils.ApplyTriggerDeadZone(rawState.stateData.bRightTrigger, deadZone));
 
 
-        this.buttonsPressed = (GamePadButtons)((int)this.buttons & ~(int)oldState.Buttons);
-        this.buttonsReleased = (GamePadButtons)((int)oldState.Buttons & ~(int)this.buttons);
+        this.buttonsPressed = this.buttons & ~oldState.Buttons;
+        this.buttonsReleased = oldState.Buttons & ~this.buttons;
     }
 
 
