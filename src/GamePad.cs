@@ -384,7 +384,7 @@ public static class GamePad
     internal struct RawState
     {
         public uint dwPacketNumber;
-        public global::GamePad.RawState.GamePad stateData;
+        public GamePad stateData;
         public struct GamePad
         {
             public ushort wButtons;
